@@ -87,6 +87,10 @@ public class GameManager : MonoBehaviour {
 		Handheld.StartActivityIndicator ();
 		NendUnityPlugin.AD.NendAdInterstitial.Instance.Load (ApID, spotID);
 	}
+	void showAD()
+	{
+		NendBannerManager.GetManager ().ShowAd ();
+	}
 	public void facebookLink()
 	{
 		Application.OpenURL ("https://www.facebook.com/examplestudiogames?fref=ts");
@@ -132,9 +136,11 @@ public class GameManager : MonoBehaviour {
 
 	public void showConformationwindow()
 	{
+		conformationPanel.SetActive (true);
 	}
 	public void hideConformationWindow()
 	{
+		conformationPanel.SetActive (false);
 	}
 	public void OnOkButtonClicked()
 	{

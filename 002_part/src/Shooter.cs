@@ -1,6 +1,8 @@
 using UnityEngine;
 
-public class Shoot : MonoBehaviour {
+public class Shooter : MonoBehaviour {
+
+	public static Shooter instance;
 
 	[SerializeField]
 	private GameObject projectile;
@@ -15,6 +17,11 @@ public class Shoot : MonoBehaviour {
 	private GameObject staticBall;
 
 	private Transform[] sBalls;
+
+	void Awake () {
+		instance = this;
+	}
+
 	/// <summary>
 	/// Only ballCount - 1 (9) dots are created, so the last array slot stays null.
 	/// </summary>
@@ -59,12 +66,20 @@ public class Shoot : MonoBehaviour {
 	void GetInput()
 	{
 
-		if(Input.GetMouseButtonDown(0) == false)
+		if(Input.GetMouseButtonDown(0) == false || ScoreManager.instance.totalBombs <= 0)
 			return;
+
+		ScoreManager.instance.totalBombs--;
 
 		GameObject go = Instantiate(projectile, transform.position, Quaternion.identity) as GameObject;
 		go.GetComponent<Rigidbody>().AddForce(new Vector3(power * axis.x, power * axis.y), ForceMode.Impulse);
 
+	}
+
+
+	public void RestartLevel()
+	{
+		axis = new Vector2(-1, 1);
 	}
 
 
