@@ -17,7 +17,13 @@ public static class Host {
 	public static void Main () {
 		Load ();
 		string line;
-		while (!Application.quitting && (line = Console.ReadLine ()) != null) Run (line);
+		while (!Application.quitting && (line = Console.ReadLine ()) != null) {
+			try {
+				Run (line);
+			} catch (Exception e) {
+				Console.WriteLine ("cannot run \"" + line + "\": " + e.Message);
+			}
+		}
 	}
 
 	public static void Load () {
