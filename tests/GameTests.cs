@@ -180,9 +180,11 @@ public class GameTests {
 		Run ("click MainScreen/Play", "click LevelSelectionScene/LSPartOne/Level1");
 		Assert.Contains ("cannot click", Run ("click GamePlayPanel/Restart"));
 		Assert.Contains ("cannot click", Run ("click GamePlayPanel/Back"));
-		Run ("click GamePlayPanel/HowToPlay/Close", "fire", "click GamePlayPanel/Restart", "click GamePlayPanel/HowToPlay/Close");
+		Run ("click GamePlayPanel/HowToPlay/Close", "axis Horizontal 1", "wait 2", "axis Horizontal 0", "fire");
+		Run ("click GamePlayPanel/Restart", "click GamePlayPanel/HowToPlay/Close");
 		Assert.Equal (5, ScoreManager.instance.totalBombs);
 		Assert.Null (GameObject.Find ("bomb(Clone)"));
+		Assert.Contains ("force (-5, 5, 0)", Run ("fire"));
 		Run ("click GamePlayPanel/Back");
 		Assert.True (Active ("LevelSelectionScene") && Active ("MainMenuAnimations/TankAnimation1"));
 		Assert.False (Active ("GamePlayData"));
