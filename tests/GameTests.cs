@@ -147,6 +147,10 @@ public class GameTests {
 		Run ("click FailScene/FailPanel/Replay");
 		Assert.True (Active ("Level1(Clone)/tank1"));
 		Assert.Equal (5, ScoreManager.instance.totalBombs);
+		for (int i = 0; i < 5; i++) Run ("fire", "hit Level1(Clone)/ground");
+		Run ("click FailScene/FailPanel/Menu");
+		Assert.Equal (1, LevelSelection.instance.selectedLevel);
+		Assert.NotEqual (2, PlayerPrefs.GetInt ("LEVEL_PLAYED"));
 	}
 
 	[Fact]

@@ -35,6 +35,7 @@ public class GameManager : MonoBehaviour {
 	public tk2dUIItem nextButton;
 	public tk2dUIItem menuButton;
 	public tk2dUIItem replayButton;
+	Vector3 menuButtonPosition,menuButtonScale;
 
 	public ScoreManager scoremanager;
 	public Image Star1;
@@ -75,6 +76,8 @@ public class GameManager : MonoBehaviour {
 
 		HowToPlayPanelFlg = false;
 		HowToPlayPanel.SetActive (false);
+		menuButtonPosition = menuButton.transform.localPosition;
+		menuButtonScale = menuButton.transform.localScale;
 	}
 
 	void LoadAd(){
@@ -337,7 +340,8 @@ public class GameManager : MonoBehaviour {
 		} else {
 			nextButton.gameObject.SetActive (true);
 			replayButton.gameObject.SetActive (true);
-
+			menuButton.transform.localPosition = menuButtonPosition;
+			menuButton.transform.localScale = menuButtonScale;
 		}
 		Invoke ("showAD", 0f);
 		NendUnityPlugin.AD.NendAdInterstitial.Instance.Show ();
@@ -404,9 +408,11 @@ public class GameManager : MonoBehaviour {
 		SoundManager.instance.isRestart = true;
 		SoundManager.instance.playButtonClickedSound ();
 		SoundManager.instance.playmainMenuBGSound ();
-		LevelSelection.instance.selectedLevel++;
+		if (completeScene.activeSelf) {
+			LevelSelection.instance.selectedLevel++;
 
-		setLevelUnlocked();
+			setLevelUnlocked();
+		}
 
 		completeScene.SetActive (false);
 		completePanel.SetActive (false);

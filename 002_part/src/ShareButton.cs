@@ -150,6 +150,10 @@ public class ShareButton : MonoBehaviour
 
                 yield return new WaitForEndOfFrame();
             }
+
+            twitterButton.localPosition = twitterTo;
+            facebookButton.localPosition = facebookTo;
+            LINEButton.localPosition = LINETo;
         }
 
         // Runs after both branches: closed buttons are already inactive, so this only matters
