@@ -81,14 +81,14 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void LoadAd(){
-		string ApID = string.Empty;
+		string apiKey = string.Empty;
 		string spotID = string.Empty;
-		ApID = "YOUR_NEND_API_KEY";
+		apiKey = "YOUR_NEND_API_KEY";
 		spotID = "YOUR_NEND_SPOT_ID";
 
 		Handheld.SetActivityIndicatorStyle (AndroidActivityIndicatorStyle.Large);
 		Handheld.StartActivityIndicator ();
-		NendUnityPlugin.AD.NendAdInterstitial.Instance.Load (ApID, spotID);
+		NendUnityPlugin.AD.NendAdInterstitial.Instance.Load (apiKey, spotID);
 	}
 	void showAD()
 	{
@@ -224,7 +224,7 @@ public class GameManager : MonoBehaviour {
 		gamePlayPanel.SetActive (false);
 
 		Shooter.instance.RestartLevel ();
-		LevelSelection.instance.destrotLevel (LevelSelection.instance.selectedLevel);
+		LevelSelection.instance.destroyLevel (LevelSelection.instance.selectedLevel);
 
 		levelSelectionScene.SetActive (true);
 	}
@@ -254,7 +254,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		Shooter.instance.RestartLevel ();
-		LevelSelection.instance.destrotLevel (LevelSelection.instance.selectedLevel);
+		LevelSelection.instance.destroyLevel (LevelSelection.instance.selectedLevel);
 		LevelSelection.instance.loadLevel (LevelSelection.instance.selectedLevel);
 	}
 
@@ -283,7 +283,7 @@ public class GameManager : MonoBehaviour {
 		}
 
 		Shooter.instance.RestartLevel ();
-		LevelSelection.instance.destrotLevel (LevelSelection.instance.selectedLevel);
+		LevelSelection.instance.destroyLevel (LevelSelection.instance.selectedLevel);
 		LevelSelection.instance.loadLevel (LevelSelection.instance.selectedLevel);
 
 		LevelSelection.instance.selectedLevel++;
@@ -294,8 +294,8 @@ public class GameManager : MonoBehaviour {
 
 	public void displayLevelComplete()
 	{
-		int hiscore = ScoreManager.instance.score+(ScoreManager.instance.totalBombs*1000);
-		if (hiscore < 2000) {
+		int totalScore = ScoreManager.instance.score+(ScoreManager.instance.totalBombs*1000);
+		if (totalScore < 2000) {
 			Star1.enabled = true;
 			Star2.enabled = false;
 			Star3.enabled = false;
@@ -303,7 +303,7 @@ public class GameManager : MonoBehaviour {
 				PlayerPrefs.SetInt ("Level" + LevelSelection.instance.selectedLevel, 1);
 			}
 
-		} else if (hiscore >= 2000 && hiscore < 3000) {
+		} else if (totalScore >= 2000 && totalScore < 3000) {
 			Star1.enabled = false;
 			Star2.enabled = true;
 			Star3.enabled = false;
@@ -311,7 +311,7 @@ public class GameManager : MonoBehaviour {
 				PlayerPrefs.SetInt ("Level" + LevelSelection.instance.selectedLevel, 2);
 			}
 
-		} else if (hiscore >= 3000) {
+		} else if (totalScore >= 3000) {
 
 			Star1.enabled = false;
 			Star2.enabled = false;
@@ -324,7 +324,7 @@ public class GameManager : MonoBehaviour {
 		txtTotalScore.text = ": " + ((ScoreManager.instance.score)+(ScoreManager.instance.totalBombs*1000));
 		txtKilled.text = ": " + ScoreManager.instance.score / 100;
 
-		LevelSelection.instance.destrotLevel (LevelSelection.instance.selectedLevel);
+		LevelSelection.instance.destroyLevel (LevelSelection.instance.selectedLevel);
 		gamePlayData.SetActive (false);
 		gamePlayPanel.SetActive (false);
 
@@ -351,7 +351,7 @@ public class GameManager : MonoBehaviour {
 	{
 		txtFailKilled.text = ": " + ScoreManager.instance.score / 100;
 		SoundManager.instance.playLevelFailBGSound ();
-		LevelSelection.instance.destrotLevel (LevelSelection.instance.selectedLevel);
+		LevelSelection.instance.destroyLevel (LevelSelection.instance.selectedLevel);
 		gamePlayData.SetActive (false);
 		gamePlayPanel.SetActive (false);
 		failScene.SetActive (true);

@@ -39,7 +39,7 @@ public class LevelSelection : MonoBehaviour {
 		}
 	}
 
-	public void destrotLevel (int level) {
+	public void destroyLevel (int level) {
 		Destroy (loadedLevel);
 	}
 }

@@ -98,12 +98,12 @@ public class Shooter : MonoBehaviour {
 		
 		// Standard projectile motion y = v·t + ½·g·t²; with g = -9.81 and t = 1 the drop is
 		// -4.905.
-		float init = Physics.gravity.y * .5f;
+		float halfGravity = Physics.gravity.y * .5f;
 
 		// An impulse of power·axis on mass m gives velocity power·axis/m, matching the force used
 		// in GetInput.
 		float x = (time * power * axis.x) / mass;
-		float y = ((time * power * axis.y) / mass) + (init * Mathf.Pow(time, 2));
+		float y = ((time * power * axis.y) / mass) + (halfGravity * Mathf.Pow(time, 2));
 		
 		return new Vector3(x, y);
 	}
