@@ -81,10 +81,8 @@ public class GameManager : MonoBehaviour {
 	}
 
 	void LoadAd(){
-		string apiKey = string.Empty;
-		string spotID = string.Empty;
-		apiKey = "YOUR_NEND_API_KEY";
-		spotID = "YOUR_NEND_SPOT_ID";
+		string apiKey = "YOUR_NEND_API_KEY";
+		string spotID = "YOUR_NEND_SPOT_ID";
 
 		Handheld.SetActivityIndicatorStyle (AndroidActivityIndicatorStyle.Large);
 		Handheld.StartActivityIndicator ();
@@ -106,7 +104,7 @@ public class GameManager : MonoBehaviour {
 	}
 	void Update()
 	{
-		if (HowToPlayPanel.activeSelf == true) {
+		if (HowToPlayPanel.activeSelf) {
 			CommonGamePlayBackButton.enabled = false;
 			CommonGamePlayRestartButton.enabled = false;
 

@@ -96,7 +96,6 @@ public class ShareButton : MonoBehaviour
             facebookButton.gameObject.SetActive(false);
             LINEButton.gameObject.SetActive(false);
 
-            Color c = new Color();
             home.enabled = true;
             menu.enabled = true;
             replay.enabled = true;
@@ -104,7 +103,7 @@ public class ShareButton : MonoBehaviour
 
             // One alpha is read from home and applied to all four, so the other three take home's
             // RGB as well.
-            c = home.GetComponent<SpriteRenderer>().color;
+            Color c = home.GetComponent<SpriteRenderer>().color;
             c.a = 1;
             home.GetComponent<SpriteRenderer>().color = c;
             menu.GetComponent<SpriteRenderer>().color = c;
@@ -120,13 +119,12 @@ public class ShareButton : MonoBehaviour
             twitterButton.gameObject.SetActive(true);
             facebookButton.gameObject.SetActive(true);
             LINEButton.gameObject.SetActive(true);
-            Color c = new Color();
             home.enabled = false;
             menu.enabled = false;
             replay.enabled = false;
             next.enabled = false;
 
-            c = home.GetComponent<SpriteRenderer>().color;
+            Color c = home.GetComponent<SpriteRenderer>().color;
             c.a = 0.2f;
             home.GetComponent<SpriteRenderer>().color = c;
             menu.GetComponent<SpriteRenderer>().color = c;

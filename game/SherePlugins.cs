@@ -21,9 +21,7 @@ public class SherePlugins : MonoBehaviour
 
     public void ShareTwitter()
     {
-		string playstoreLink = "";
-
-		playstoreLink = "https://play.google.com/store/apps/details?id=com.lanrovik.JewelryExperiment";
+		string playstoreLink = "https://play.google.com/store/apps/details?id=com.lanrovik.JewelryExperiment";
 
         UM_ShareUtility.TwitterShare(
 			"JewelryExperiment " + 
@@ -41,9 +39,7 @@ public class SherePlugins : MonoBehaviour
     /// </summary>
     public void ShareLINE()
     {
-		string playstoreLink = "";
-
-		playstoreLink = "https://play.google.com/store/apps/details?id=com.lanrovik.JewelryExperiment";
+		string playstoreLink = "https://play.google.com/store/apps/details?id=com.lanrovik.JewelryExperiment";
 
 		string message = 	"JewelryExperiment " + 
 							"ステージ" + LevelSelection.instance.selectedLevel +
@@ -96,8 +92,7 @@ public class SherePlugins : MonoBehaviour
 			FeedLinkDescription = "ステージ" + LevelSelection.instance.selectedLevel + "で" + scoremanager.txtTotalScore.text.Replace(":", "") +
 								  " 点GET！君もお化けカボチャをやっつけろ！";
 			
-			string url =  FeedLink;
-			FB.Feed("", url, FeedLinkName, "", FeedLinkDescription, "https://share-images.example/000_Original/ShareImage/jewelryEx_header.jpg", "", "", "", "", FeedProperties);
+			FB.Feed("", FeedLink, FeedLinkName, "", FeedLinkDescription, "https://share-images.example/000_Original/ShareImage/jewelryEx_header.jpg", "", "", "", "", FeedProperties);
 
 			
 		}

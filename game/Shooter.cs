@@ -66,7 +66,7 @@ public class Shooter : MonoBehaviour {
 	void GetInput()
 	{
 
-		if(Input.GetMouseButtonDown(0) == false || ScoreManager.instance.totalBombs <= 0)
+		if(!Input.GetMouseButtonDown(0) || ScoreManager.instance.totalBombs <= 0)
 			return;
 
 		ScoreManager.instance.totalBombs--;
