@@ -319,7 +319,7 @@ public class GameManager : MonoBehaviour {
 
 		SoundManager.instance.playCompleteSound ();
 		txtBombBonus.text = ": " + ScoreManager.instance.totalBombs + " X 1000";
-		txtTotalScore.text = ": " + ((ScoreManager.instance.score)+(ScoreManager.instance.totalBombs*1000));
+		txtTotalScore.text = ": " + totalScore;
 		txtKilled.text = ": " + ScoreManager.instance.score / 100;
 
 		LevelSelection.instance.destroyLevel (LevelSelection.instance.selectedLevel);
